@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Web;
+using System.Web.Mvc;
+using Classroom.Models;
+
+namespace Classroom.Controllers
+{
+    public class TeacherController : Controller
+    {
+
+        private ICLassRoomRepository icr;
+        private IClassRepository ic;
+        private IStudentRepsoitory isr;
+        private IStatusRepositry iss;
+        private ICommentRepository icc;
+        private ITeacher_AssignmentRepository ita;
+        public TeacherController(ICLassRoomRepository icr1, IClassRepository ic1, IStudentRepsoitory isr1, IStatusRepositry iss1, ICommentRepository icc1, ITeacher_AssignmentRepository ita1)
+        {
+            icr = icr1;
+            ic = ic1;
+            isr = isr1;
+            iss = iss1;
+            icc = icc1;
+            ita = ita1;
+        }
+
+        public ActionResult CreateClass(int id)
+        {
+            User u = icr.getUser(id);
+            return View(u);
+        }
+
+        public ActionResult Assignments(int id)
+        {
+           Class c= ic.GetClass(id);
+            return View(c);
+        }
+        [HttpPost]
+        public ActionResult CreateNewClass(Class c)
+        {
+            User u = (User)Session["User"];
+            if (ic.checkNewClass(c, u.Id))
+            {
+                ViewBag.Error = "ALready Exist";
+                return View("CreateClass", icr.getUser(u.Id));
+            }
+            for (int i = 0; i < Request.Files.Count; i++)
+            {
+                HttpPostedFileBase file = Request.Files[i];
+                file.SaveAs(Server.MapPath("~\\images\\" + file.FileName));
+                c.Cover = file.FileName;
+
+            }
+            ic.saveClass(c);
+            return RedirectToAction("Classes", "ClassRoom");
+        }
+        public ActionResult Save(int id)
+        {
+            User u = icr.getUser(id);
+            return View("CreateClass", u);
+        }
+        public ActionResult UploadData(int id)
+        {
+            Class c = ic.GetClass(id);
+            return View(c);
+        }
+
+        [HttpPost]
+        public ActionResult UploadTeacherData(TeacherData td,int Class_id)
+        {
+            for (int i = 0; i < Request.Files.Count; i++)
+            {
+                HttpPostedFileBase file = Request.Files[i];
+                file.SaveAs(Server.MapPath("~\\TeacherData\\" + file.FileName));
+                td.Path = file.FileName;
+            }
+            ita.AddTeacherData(td);
+            return RedirectToAction("Classes", "ClassRoom");
+        }
+
+        public ActionResult DeleteStudent(int Student_id, int Class_id)
+        {
+            isr.StudentDeleteClass(Class_id, Student_id);
+            return View("/Classroom/ClassMates", ic.GetClass(Class_id));
+        }
+
+        public ActionResult EditClass(int id)
+        {
+            Class c= ic.GetClass(id);
+            return View(c);
+        }
+
+        public ActionResult UpdateClass(Class c)
+        {
+            ic.EditClass(c);
+            int id = c.Id;
+            return Redirect("/Classroom/Classes");
+        }
+        public ActionResult DownloadAssignment(string path,int id)
+        {
+            Response.ContentType = "application/octet-stream";
+            Response.AppendHeader("Content-Disposition", "attachment;filename=" + path);
+            var a = Server.MapPath("~\\File\\" + path);
+            Response.TransmitFile(MapInsideFolder("~/Assignments/", path));
+            Response.End();
+            return View("Assignmet",ic.GetClass(id));
+        }
+
+        private string MapInsideFolder(string folder, string fileName)
+        {
+            string baseDir = Path.GetFullPath(Server.MapPath(folder)).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            string full = Path.GetFullPath(Path.Combine(baseDir, fileName ?? string.Empty));
+            if (!full.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase) || full.Length == baseDir.Length)
+                throw new HttpException(404, "Not Found");
+            return full;
+        }
+        public ActionResult Add(int id,int S_id)
+        {
+            isr.acceptRequest(id, S_id);
+            return Redirect("/Classroom/ClassRoom?id=" + id);
+        }
+        public ActionResult Delete(int id, int S_id)
+        {
+            isr.rejectRequest(id, S_id);
+            return Redirect("/Classroom/ClassRoom?id=" + id);
+        }
+    }
+}

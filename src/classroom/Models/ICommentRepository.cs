@@ -1,0 +1,7 @@
+namespace Classroom.Models
+{
+    public interface ICommentRepository
+    {
+        void SaveComment(Comment c);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Classroom.Models
+{
+    public interface IStatusRepositry
+    {
+        void addStatus(Status s);
+    }
+}

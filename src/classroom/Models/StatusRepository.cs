@@ -1,0 +1,13 @@
+namespace Classroom.Models
+{
+    public class StatusRepository:IStatusRepositry
+    {
+        private myDbEntities mde = new myDbEntities();
+
+        public void addStatus(Status s)
+        {
+            mde.Status.Add(s);
+            mde.SaveChanges();
+        }
+    }
+}
