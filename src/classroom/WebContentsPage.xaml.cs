@@ -6,7 +6,6 @@ using System.Text;
 using System.Web;
 using classroom.Data;
 using classroom.Models;
-using classroom.Utils;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -79,7 +78,7 @@ namespace classroom
 
 
 
-        public async void OnNavigated(object sender, WebNavigatingEventArgs e)
+        public async void OnNavigated(object sender, WebNavigatedEventArgs e)
         {
             var wvm = (WebContentsViewModel)BindingContext;
 
