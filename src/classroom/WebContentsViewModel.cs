@@ -962,9 +962,10 @@ namespace classroom
             tabSelectCommand = new Command<string>(OnTabSelectCommand);
             menuSelectCommand = new Command<string>(OnMenuSelectCommand);
             // Five tab slots and twenty-one menu slots are allocated to match the fixed Tab1 to
-            // Tab5 and Menu1 to Menu21 properties. The slots start out null and must be filled
-            // before the matching command is used.
-            TabIconSources = new Tuple<string, string>[5];
+            // Tab5 and Menu1 to Menu21 properties. The other slots start out null and must be
+            // filled before the matching command is used; a tab slot with no site item keeps empty
+            // icons.
+            TabIconSources = Enumerable.Repeat(new Tuple<string, string>("", ""), 5).ToArray();
             TabUrls = new string[5];
             MenuIconSources = new string[21];
             MenuItemLabels = new string[21];
@@ -1107,8 +1108,7 @@ namespace classroom
         public void ChangeTabs(int tabNumber)
         {
             // Each tab takes its chosen icon (Item1) only when its number matches, and its grey
-            // icon (Item2) otherwise. A number outside 1 to 5 therefore greys all five tabs. Every
-            // TabIconSources entry must be set before this runs, or reading Item1 or Item2 fails.
+            // icon (Item2) otherwise. A number outside 1 to 5 therefore greys all five tabs.
             Tab1Bg = tabNumber == 1 ? TabIconSources[0].Item1 : TabIconSources[0].Item2;
             Tab2Bg = tabNumber == 2 ? TabIconSources[1].Item1 : TabIconSources[1].Item2;
             Tab3Bg = tabNumber == 3 ? TabIconSources[2].Item1 : TabIconSources[2].Item2;

@@ -17,19 +17,30 @@ namespace PhoneHost
     {
         readonly TextWriter output;
         readonly Dictionary<(CarouselView, int), View> carouselViews = new Dictionary<(CarouselView, int), View>();
+        readonly Dictionary<WebView, HostWebView> webViews = new Dictionary<WebView, HostWebView>();
         Page shownPage;
 
+        static Host current;
+
         public App App { get; }
+
+        /// <summary>
+        /// The phone shows each alert; the person reading it accepts it.
+        /// </summary>
+        static Host()
+        {
+            MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Host), Page.AlertSignalName, (page, alert) =>
+            {
+                current.output.WriteLine("[alert] " + alert.Title + ": " + alert.Message + " [" + alert.Accept + "]");
+                alert.SetResult(true);
+            });
+        }
 
         public Host(TextWriter output)
         {
             this.output = output;
             PhonePlatform.Init();
-            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) =>
-            {
-                this.output.WriteLine("[alert] " + alert.Title + ": " + alert.Message + " [" + alert.Accept + "]");
-                alert.SetResult(true);
-            });
+            current = this;
             App = new App();
             Refresh();
         }
@@ -50,6 +61,8 @@ namespace PhoneHost
         public void Refresh()
         {
             PhonePlatform.EnableAll(App);
+            foreach (var webView in All(App).OfType<WebView>().Where(w => !webViews.ContainsKey(w)).ToList())
+                webViews[webView] = new HostWebView(webView);
             var page = CurrentPage;
             if (page != shownPage)
             {
@@ -72,7 +85,7 @@ namespace PhoneHost
                 Thread.Sleep(150);
                 Refresh();
                 string now = Render();
-                if (now == last || (DateTime.UtcNow - start).TotalMilliseconds > maxMilliseconds)
+                if ((now == last && !webViews.Values.Any(w => w.IsLoading)) || (DateTime.UtcNow - start).TotalMilliseconds > maxMilliseconds)
                     return now;
                 last = now;
             }
@@ -126,11 +139,16 @@ namespace PhoneHost
                     carousel.Position = Math.Max(0, Math.Min(count - 1, carousel.Position + (name == "back" ? -1 : 1)));
                     break;
                 case "back":
-                    if (!(CurrentPage is WebContentsPage web && web.NavigateBack()))
+                    if (!(CurrentPage is WebContentsPage portal && portal.NavigateBack()))
                         App.MainPage.Navigation.PopAsync();
                     break;
                 case "link":
                     App.OnAppLinkReceived(rest);
+                    break;
+                case "follow":
+                    var web = webViews[Find<WebView>(w => true)];
+                    var link = web.Links.First(l => Same(l.Key, name));
+                    web.Navigate(new Uri(new Uri(web.Url), link.Value).ToString(), WebNavigationEvent.NewPage);
                     break;
                 default:
                     output.WriteLine("unknown command: " + verb);
@@ -145,6 +163,12 @@ namespace PhoneHost
             if (button != null)
             {
                 ((IButtonController)button).SendClicked();
+                return;
+            }
+            var tab = FindOrDefault<TabButton>(t => Same(t.ClassId, name));
+            if (tab != null)
+            {
+                ((IButtonController)tab).SendClicked();
                 return;
             }
             var tappable = Find<View>(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && Same(TextOf(v), name));
@@ -169,6 +193,17 @@ namespace PhoneHost
         #endregion
 
         #region output
+
+        static IEnumerable<Element> All(Element element)
+        {
+            yield return element;
+            IEnumerable<Element> children = ((IElementController)element).LogicalChildren;
+            if (element is NavigationPage navigation)
+                children = navigation.Navigation.NavigationStack;
+            foreach (var child in children)
+                foreach (var descendant in All(child))
+                    yield return descendant;
+        }
 
         /// <summary>
         /// The visible elements of the page, in the order they stand.
@@ -223,8 +258,10 @@ namespace PhoneHost
             {
                 case Button button:
                     return "button [" + button.Text + "]";
-                case Label label when label.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
-                    return "tappable <" + TextOf(label) + ">";
+                case View view when view.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
+                    return "tappable <" + TextOf(view) + ">";
+                case Label label when InTappable(label):
+                    return null;
                 case Label label:
                     string text = TextOf(label);
                     return string.IsNullOrWhiteSpace(text) ? null : "label: " + text;
@@ -240,6 +277,11 @@ namespace PhoneHost
                     return "switch \"" + LabelBeside(toggle) + "\": " + (toggle.IsToggled ? "on" : "off");
                 case ActivityIndicator indicator:
                     return indicator.IsRunning ? "(loading...)" : null;
+                case TabButton tab:
+                    string icon = (tab.Source as FileImageSource)?.File;
+                    return "tab [" + tab.ClassId + "] " + icon + (icon != null && !icon.Contains("_gray") ? " (selected)" : "");
+                case WebView webView when webViews.TryGetValue(webView, out var web):
+                    return "web view: " + web.Url + string.Concat(web.Links.Select(l => "\n    link <" + l.Key + "> " + l.Value));
                 case CarouselView carousel:
                     return "carousel page " + (carousel.Position + 1) + " of " + carousel.ItemsSource.Cast<object>().Count();
                 default:
@@ -250,12 +292,15 @@ namespace PhoneHost
         static string TextOf(View view)
         {
             if (!(view is Label label))
-                return null;
+                return view is Layout layout ? string.Join(" ", layout.Children.OfType<View>().Select(TextOf).Where(t => t != null)) : null;
             string text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
             if (label.TextType == TextType.Html && text != null)
                 text = Regex.Replace(text, "<[^>]*>", "");
             return text?.Replace("\n", " ");
         }
+
+        static bool InTappable(Element element) =>
+            element.Parent is View parent && (parent.GestureRecognizers.OfType<TapGestureRecognizer>().Any() || InTappable(parent));
 
         static string PlaceholderOf(InputView view) => view is Entry entry ? entry.Placeholder : (view as Editor)?.Placeholder;
 

@@ -26,7 +26,8 @@ namespace classroom.Data
         public RestService()
         {
             httpClient = new HttpClient();
-            httpClient.BaseAddress = new Uri(BASE_URL);
+            // CLASSROOM_API_URL, where set, points the client at another portal (such as a test one).
+            httpClient.BaseAddress = new Uri(Environment.GetEnvironmentVariable("CLASSROOM_API_URL") ?? BASE_URL);
             httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue(MEDIA_TYPE_JSON));
         }
 
