@@ -53,6 +53,8 @@ namespace classroom
 
             NavigationPage.SetHasNavigationBar(this, false);
 
+            webView.RegisterAction(OpenMeetingSpacesExternal);
+
             // Set to Default View
             SetDefaultView(query);
 
@@ -68,6 +70,8 @@ namespace classroom
             BindingContext = new WebContentsViewModel();
 
             NavigationPage.SetHasNavigationBar(this, false);
+
+            webView.RegisterAction(OpenMeetingSpacesExternal);
 
             // Set to Default View for external url
             webView.Source = url;
@@ -361,8 +365,14 @@ namespace classroom
             return false;
         }
 
+        /// <summary>
+        /// The meeting-spaces page hands its form over the web view bridge; the form is posted
+        /// here and the page that comes back opens outside the app.
+        /// </summary>
         async void OpenMeetingSpacesExternal(string formJSON)
         {
+            string html = await App.repository.LaunchMeetingSpacesAsync(formJSON);
+            App.OpenInExternalBrowser("data:text/html," + Uri.EscapeDataString(html));
         }
 
 

@@ -1124,7 +1124,7 @@ namespace classroom
             if (TabUrls != null && TabUrls.Any(t => !String.IsNullOrEmpty(t) && t.Split('?')[0].Equals(url, StringComparison.OrdinalIgnoreCase)))
             {
                 //If it clicks on the link from two tab after context, it takes the first one 
-                var tabUrl = TabUrls.First(t => t.Contains(url));
+                var tabUrl = TabUrls.First(t => !String.IsNullOrEmpty(t) && t.Split('?')[0].Equals(url, StringComparison.OrdinalIgnoreCase));
 
                 // IndexOf returns a zero-based index, so the +1 below converts it to ChangeTabs'
                 // one-based tab number.

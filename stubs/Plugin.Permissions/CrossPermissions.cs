@@ -1,5 +1,5 @@
 // Stand-in for the Plugin.Permissions package on the stand-in device: the device grants what is
-// asked, remembers it, and prints each request.
+// asked, remembers it, and prints each check and request.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -34,7 +34,11 @@ namespace Plugin.Permissions
         public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
         {
             lock (granted)
-                return Task.FromResult(granted.Contains(permission) ? PermissionStatus.Granted : PermissionStatus.Unknown);
+            {
+                var status = granted.Contains(permission) ? PermissionStatus.Granted : PermissionStatus.Unknown;
+                Console.WriteLine("[permissions] " + permission + " checked: " + status);
+                return Task.FromResult(status);
+            }
         }
 
         public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)

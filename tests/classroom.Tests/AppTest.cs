@@ -70,13 +70,24 @@ namespace classroom.Tests
     public abstract class AppTest
     {
         protected readonly PortalFixture portal;
-        protected readonly StringWriter output = new StringWriter();
+        /// <summary>
+        /// What the phone prints: alerts, and what the device stand-ins and the app write.
+        /// </summary>
+        protected readonly TextWriter output;
+        readonly StringWriter log = new StringWriter();
+
+        protected string Printed
+        {
+            get { lock (output) return log.ToString(); }
+        }
         protected Host host;
 
         protected AppTest(PortalFixture portal)
         {
             this.portal = portal;
+            output = TextWriter.Synchronized(log);
             Environment.SetEnvironmentVariable("CLASSROOM_DEVICE_DIR", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            Console.SetOut(output);
         }
 
         /// <summary>

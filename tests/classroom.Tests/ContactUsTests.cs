@@ -43,8 +43,8 @@ namespace classroom.Tests
 
             Do("tap SUBMIT");
 
-            WaitFor(() => output.ToString().Contains("[alert]"));
-            Assert.Contains("[alert] Submission Failed: The Contact Us form was unable to be submitted.", output.ToString());
+            WaitFor(() => Printed.Contains("[alert]"));
+            Assert.Contains("[alert] Submission Failed: The Contact Us form was unable to be submitted.", Printed);
             Page<ContactUsPage>();
             Assert.Equal("Ana", Form.FirstName);
         }
