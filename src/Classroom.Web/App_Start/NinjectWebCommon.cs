@@ -8,6 +8,8 @@ using Microsoft.Web.Infrastructure.DynamicModuleHelper;
 using Ninject;
 using Ninject.Web.Common;
 
+[assembly: PreApplicationStartMethod(typeof(Classroom.App_Start.NinjectWebCommon), "Start")]
+
 namespace Classroom.App_Start
 {
     public static class NinjectWebCommon 

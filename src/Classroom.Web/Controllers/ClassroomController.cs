@@ -99,7 +99,7 @@ namespace Classroom.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 HttpPostedFileBase file = Request.Files[i];
-                file.SaveAs(Server.MapPath("~\\images\\" + file.FileName));
+                file.SaveAs(Server.MapPath("~/images/" + file.FileName));
                 u.Picture = file.FileName;
 
             }
@@ -224,11 +224,11 @@ namespace Classroom.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 HttpPostedFileBase file = Request.Files[i];
-                file.SaveAs(Server.MapPath("~\\Assignments\\" + file.FileName));
+                file.SaveAs(Server.MapPath("~/Assignments/" + file.FileName));
                 a.Path = file.FileName;
             }
             ita.AddAssignment(a);
-            return View("Classroom",ic.GetClass(id));
+            return View("ClassRoom",ic.GetClass(id));
         }
         public ActionResult EditProfile(int id)
         {

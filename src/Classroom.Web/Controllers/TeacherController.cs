@@ -48,12 +48,12 @@ namespace Classroom.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 HttpPostedFileBase file = Request.Files[i];
-                file.SaveAs(Server.MapPath("~\\images\\" + file.FileName));
+                file.SaveAs(Server.MapPath("~/images/" + file.FileName));
                 c.Cover = file.FileName;
 
             }
             ic.saveClass(c);
-            return RedirectToAction("Classes", "ClassRoom");
+            return RedirectToAction("Classes", "Classroom");
         }
         public ActionResult Save(int id)
         {
@@ -72,17 +72,17 @@ namespace Classroom.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 HttpPostedFileBase file = Request.Files[i];
-                file.SaveAs(Server.MapPath("~\\TeacherData\\" + file.FileName));
+                file.SaveAs(Server.MapPath("~/TeacherData/" + file.FileName));
                 td.Path = file.FileName;
             }
             ita.AddTeacherData(td);
-            return RedirectToAction("Classes", "ClassRoom");
+            return RedirectToAction("Classes", "Classroom");
         }
 
         public ActionResult DeleteStudent(int Student_id, int Class_id)
         {
             isr.StudentDeleteClass(Class_id, Student_id);
-            return View("/Classroom/ClassMates", ic.GetClass(Class_id));
+            return View("~/Views/Classroom/ClassMates.cshtml", ic.GetClass(Class_id));
         }
 
         public ActionResult EditClass(int id)
