@@ -20,6 +20,7 @@ namespace System.Data.Entity
         readonly Dictionary<string, string> keys = new Dictionary<string, string>();
         readonly List<Navigation> navigations = new List<Navigation>();
         readonly Dictionary<Type, List<object>> rows = new Dictionary<Type, List<object>>();
+        readonly Dictionary<Type, int> lastKeys = new Dictionary<Type, int>();
 
         class Navigation
         {
@@ -107,10 +108,11 @@ namespace System.Data.Entity
                 var key = type.GetProperty(keys[type.Name]);
                 foreach (var row in removed)
                     table.Remove(row);
+                // Every key is an identity column: the database gives each new row the next one.
                 foreach (var row in added)
                 {
-                    if ((int)key.GetValue(row) == 0)
-                        key.SetValue(row, table.Select(r => (int)key.GetValue(r)).DefaultIfEmpty(0).Max() + 1);
+                    lastKeys.TryGetValue(type, out int last);
+                    key.SetValue(row, lastKeys[type] = last + 1);
                     table.Add(row);
                 }
             }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -123,6 +124,30 @@ namespace Classroom.Web.Tests
         }
 
         protected static string Unique(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        protected static string Find(string page, string pattern) => Regex.Match(page, pattern).Groups[1].Value;
+
+        protected static int UserId(Browser browser) => int.Parse(Find(browser.Get("/Classroom/Classes"), @"/Classroom/EditProfile/(\d+)"));
+
+        /// <summary>
+        /// The teacher creates a class through the create form; returns its id.
+        /// </summary>
+        protected int CreateClass(Browser teacher, string name, string code, string cover = null)
+        {
+            teacher.PostFile("/Teacher/CreateNewClass", cover ?? name + ".png", new byte[] { 1, 2, 3 },
+                ("Teacher_Id", UserId(teacher).ToString()), ("Name", name), ("ClassCode", code));
+            return int.Parse(Find(teacher.Get("/Classroom/Classes"), "/Classroom/ClassRoom/(\\d+)\">" + name + "<"));
+        }
+
+        /// <summary>
+        /// The student asks to join by name and code, and the teacher accepts.
+        /// </summary>
+        protected void Join(Browser student, Browser teacher, string name, string code, int classId)
+        {
+            int studentId = UserId(student);
+            student.Post("/Classroom/AddNewClass", ("StudentId", studentId.ToString()), ("Name", name), ("ClassCode", code));
+            teacher.Get("/Teacher/Add/" + classId + "?S_id=" + studentId);
+        }
 
         /// <summary>
         /// Signs a new user up through the sign-up form and logs them in; returns their browser.

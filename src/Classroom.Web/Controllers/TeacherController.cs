@@ -40,7 +40,7 @@ namespace Classroom.Controllers
         public ActionResult CreateNewClass(Class c)
         {
             User u = (User)Session["User"];
-            if (ic.checkNewClass(c, u.Id))
+            if (!ic.checkNewClass(c, u.Id))
             {
                 ViewBag.Error = "ALready Exist";
                 return View("CreateClass", icr.getUser(u.Id));
