@@ -1121,10 +1121,11 @@ namespace classroom
             // The match ignores any query string on the stored tab URL and ignores letter case.
             // For example, a stored "/home?x=1" matches a url of "/HOME". A null TabUrls, or no
             // matching tab, leaves the highlight unchanged.
-            if (TabUrls != null && TabUrls.Any(t => !String.IsNullOrEmpty(t) && t.Split('?')[0].Equals(url, StringComparison.OrdinalIgnoreCase)))
+            Func<string, bool> matches = t => !String.IsNullOrEmpty(t) && t.Split('?')[0].Equals(url, StringComparison.OrdinalIgnoreCase);
+            if (TabUrls != null && TabUrls.Any(matches))
             {
                 //If it clicks on the link from two tab after context, it takes the first one 
-                var tabUrl = TabUrls.First(t => !String.IsNullOrEmpty(t) && t.Split('?')[0].Equals(url, StringComparison.OrdinalIgnoreCase));
+                var tabUrl = TabUrls.First(matches);
 
                 // IndexOf returns a zero-based index, so the +1 below converts it to ChangeTabs'
                 // one-based tab number.
