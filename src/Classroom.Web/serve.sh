@@ -15,7 +15,7 @@ fastcgi-mono-server4 /applications=/:"$root" /socket=tcp:127.0.0.1:"$fcgi_port" 
 mono_pid=$!
 nginx -p "$prefix" -c "$prefix/nginx.conf" &
 nginx_pid=$!
-trap 'kill $nginx_pid $mono_pid 2>/dev/null; wait $nginx_pid $mono_pid 2>/dev/null; rm -rf "$prefix"' EXIT
+trap 'kill $nginx_pid $mono_pid 2>/dev/null; wait $nginx_pid $mono_pid 2>/dev/null || true; rm -rf "$prefix"' EXIT
 trap 'exit 0' INT TERM
 echo "Classroom web app: http://127.0.0.1:$port/"
 wait -n $mono_pid $nginx_pid
