@@ -115,8 +115,9 @@ namespace classroom.Tests
         protected void WaitFor(Func<bool> condition)
         {
             var deadline = DateTime.UtcNow.AddSeconds(15);
-            while (!condition() && DateTime.UtcNow < deadline)
+            do
                 host.Settle();
+            while (!condition() && DateTime.UtcNow < deadline);
         }
 
         /// <summary>
