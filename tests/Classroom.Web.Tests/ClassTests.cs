@@ -8,17 +8,6 @@ namespace Classroom.Web.Tests
         {
         }
 
-        (Browser Teacher, Browser Student, string Name, int ClassId) ClassWithStudent(bool accepted)
-        {
-            var teacher = SignUpAndLogIn(Unique("teacher"), "Teacher", "Ms Teacher");
-            var student = SignUpAndLogIn(Unique("student"), "Student", "Sam Student");
-            string name = Unique("Math");
-            int classId = CreateClass(teacher, name, "M1");
-            if (accepted)
-                Join(student, teacher, name, "M1", classId);
-            return (teacher, student, name, classId);
-        }
-
         [Fact]
         public void Joining_by_name_and_code_sends_a_request_once()
         {

@@ -38,11 +38,7 @@ namespace Classroom.Web.Tests
         [Fact]
         public void Material_is_uploaded_and_downloaded_and_a_name_outside_its_folder_is_not_found()
         {
-            var teacher = SignUpAndLogIn(Unique("teacher"), "Teacher");
-            var student = SignUpAndLogIn(Unique("student"), "Student");
-            string name = Unique("Bio");
-            int classId = CreateClass(teacher, name, "B1");
-            Join(student, teacher, name, "B1", classId);
+            var (teacher, student, name, classId) = ClassWithStudent(true);
             string file = Unique("notes") + ".txt";
 
             teacher.PostFile("/Teacher/UploadTeacherData", file, new byte[] { 7, 8, 9 }, ("Class_id", classId.ToString()), ("Name", "Week 1 notes"));
@@ -55,11 +51,7 @@ namespace Classroom.Web.Tests
         [Fact]
         public void Assignments_are_posted_submitted_listed_and_downloaded()
         {
-            var teacher = SignUpAndLogIn(Unique("teacher"), "Teacher");
-            var student = SignUpAndLogIn(Unique("student"), "Student", "Sam Student");
-            string name = Unique("Chem");
-            int classId = CreateClass(teacher, name, "C1");
-            Join(student, teacher, name, "C1", classId);
+            var (teacher, student, name, classId) = ClassWithStudent(true);
 
             teacher.Post("/Classroom/AddAssignmentPost", ("Class_id", classId.ToString()), ("Name", "Lab report"), ("SubmissionTime", "2026-12-20T10:00"));
             string homework = student.Get("/Classroom/Homework/" + classId);
@@ -76,11 +68,7 @@ namespace Classroom.Web.Tests
         [Fact]
         public void Deleting_a_class_takes_its_students_stream_material_and_assignments_with_it()
         {
-            var teacher = SignUpAndLogIn(Unique("teacher"), "Teacher");
-            var student = SignUpAndLogIn(Unique("student"), "Student");
-            string name = Unique("Geo");
-            int classId = CreateClass(teacher, name, "G1");
-            Join(student, teacher, name, "G1", classId);
+            var (teacher, student, name, classId) = ClassWithStudent(true);
             string stream = student.Post("/Classroom/AddStatus/" + classId, ("Class_Id", classId.ToString()), ("Student_Id", UserId(student).ToString()), ("Description", "Hi"));
             teacher.Post("/Classroom/AddComment", ("Class_Id", classId.ToString()), ("Status_Id", Find(stream, "name=\"Status_Id\" value=\"(\\d+)\"")), ("Student_Id", UserId(teacher).ToString()), ("Comments", "Hello"));
             teacher.PostFile("/Teacher/UploadTeacherData", Unique("map") + ".txt", new byte[] { 1 }, ("Class_id", classId.ToString()), ("Name", "Map"));

@@ -150,6 +150,20 @@ namespace Classroom.Web.Tests
         }
 
         /// <summary>
+        /// A teacher's new class and a student, who has joined it when accepted is true.
+        /// </summary>
+        protected (Browser Teacher, Browser Student, string Name, int ClassId) ClassWithStudent(bool accepted)
+        {
+            var teacher = SignUpAndLogIn(Unique("teacher"), "Teacher", "Ms Teacher");
+            var student = SignUpAndLogIn(Unique("student"), "Student", "Sam Student");
+            string name = Unique("Math");
+            int classId = CreateClass(teacher, name, "M1");
+            if (accepted)
+                Join(student, teacher, name, "M1", classId);
+            return (teacher, student, name, classId);
+        }
+
+        /// <summary>
         /// Signs a new user up through the sign-up form and logs them in; returns their browser.
         /// </summary>
         protected Browser SignUpAndLogIn(string userName, string type, string name = null)
