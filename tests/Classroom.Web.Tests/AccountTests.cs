@@ -35,8 +35,8 @@ namespace Classroom.Web.Tests
             string page = browser.Post("/Classroom/ClassRoomSignUp", ("UserName", userName), ("Password", "other"), ("Name", "Other"), ("Type", "Student"));
 
             Assert.Contains("That user name is taken.", page);
-            Assert.Equal("true", browser.Get("/Classroom/CheckUserName?UserName=" + userName));
-            Assert.Equal("false", browser.Get("/Classroom/CheckUserName?UserName=" + Unique("free")));
+            Assert.Equal("false", browser.Get("/Classroom/CheckUserName?UserName=" + userName));
+            Assert.Equal("true", browser.Get("/Classroom/CheckUserName?UserName=" + Unique("free")));
         }
 
         [Fact]

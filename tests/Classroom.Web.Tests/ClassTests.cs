@@ -44,6 +44,8 @@ namespace Classroom.Web.Tests
             other.Get("/Classroom/AddSearchedClass?Id=" + classId);
             string stream = teacher.Get("/Classroom/ClassRoom/" + classId);
             Assert.Contains("Sam Student <a href=\"/Teacher/Add/" + classId + "?S_id=" + UserId(student), stream);
+            student.Get("/Teacher/Add/" + classId + "?S_id=" + UserId(student));
+            Assert.Matches(name + @"\s+\(Pending\)", student.Get("/Classroom/Classes"));
 
             teacher.Get("/Teacher/Add/" + classId + "?S_id=" + UserId(student));
             teacher.Get("/Teacher/Delete/" + classId + "?S_id=" + UserId(other));
@@ -76,6 +78,9 @@ namespace Classroom.Web.Tests
             Assert.Contains("Ms Teacher: In the material", stream);
 
             string commentId = Find(stream, "comment_id=(\\d+)");
+            Assert.DoesNotContain("comment_id=", student.Get("/Classroom/ClassRoom/" + classId));
+            student.Get("/Classroom/DeleteComment?Class_id=" + classId + "&comment_id=" + commentId);
+            Assert.Contains("In the material", teacher.Get("/Classroom/ClassRoom/" + classId));
             stream = teacher.Get("/Classroom/DeleteComment?Class_id=" + classId + "&comment_id=" + commentId);
             Assert.DoesNotContain("In the material", stream);
             Assert.Contains("Who has the notes?", stream);
@@ -106,7 +111,10 @@ namespace Classroom.Web.Tests
         {
             string userName = Unique("sam");
             var browser = SignUpAndLogIn(userName, "Student");
+            var other = SignUpAndLogIn(Unique("olga"), "Student", "Olga Other");
 
+            browser.Post("/Classroom/UpdateProfile", ("Id", UserId(other).ToString()), ("Name", "Samuel"), ("Password", "newer"));
+            Assert.Contains("Olga Other's classes", other.Get("/Classroom/Classes"));
             browser.Post("/Classroom/UpdateProfile", ("Id", UserId(browser).ToString()), ("Name", "Samuel"), ("Password", "newer"));
             browser.Get("/Classroom/Signout");
 

@@ -45,13 +45,18 @@ namespace Classroom.Web.Tests
 
             string link = Find(student.Get("/Classroom/ClassRoom/" + classId), "href=\"([^\"]*)\">Week 1 notes").Replace("&amp;", "&");
             Assert.Equal(new byte[] { 7, 8, 9 }, student.Download(link));
+            teacher.PostFile("/Teacher/UploadTeacherData", "week2/" + file, new byte[] { 6 }, ("Class_id", classId.ToString()), ("Name", "Week 2 notes"));
+            link = Find(student.Get("/Classroom/ClassRoom/" + classId), "href=\"([^\"]*)\">Week 2 notes").Replace("&amp;", "&");
+            Assert.Equal(new byte[] { 6 }, student.Download(link));
             Assert.Equal(HttpStatusCode.NotFound, student.Status("/Classroom/DownloadTeacherData?FileName=../Web.config&id=" + classId));
         }
 
         [Fact]
-        public void Assignments_are_posted_submitted_listed_and_downloaded()
+        public void Assignments_are_posted_submitted_listed_and_downloaded_each_with_its_own_file()
         {
             var (teacher, student, name, classId) = ClassWithStudent(true);
+            var other = SignUpAndLogIn(Unique("other"), "Student", "Olga Other");
+            Join(other, teacher, name, "M1", classId);
 
             teacher.Post("/Classroom/AddAssignmentPost", ("Class_id", classId.ToString()), ("Name", "Lab report"), ("SubmissionTime", "2026-12-20T10:00"));
             string homework = student.Get("/Classroom/Homework/" + classId);
@@ -60,9 +65,14 @@ namespace Classroom.Web.Tests
             student.PostFile("/Classroom/UploadAssignment", file, new byte[] { 4, 5 }, ("Post_Id", Find(homework, "name=\"Post_Id\" value=\"(\\d+)\"")),
                 ("Student_Id", UserId(student).ToString()), ("id", classId.ToString()), ("Name", "Lab report"));
 
+            other.PostFile("/Classroom/UploadAssignment", file, new byte[] { 6 }, ("Post_Id", Find(homework, "name=\"Post_Id\" value=\"(\\d+)\"")),
+                ("Student_Id", UserId(other).ToString()), ("id", classId.ToString()), ("Name", "Lab report"));
+
             string list = teacher.Get("/Teacher/Assignments/" + classId);
             Assert.Contains("<li>Sam Student <a href=\"/Teacher/DownloadAssignment?path=" + file, list);
             Assert.Equal(new byte[] { 4, 5 }, teacher.Download("/Teacher/DownloadAssignment?path=" + file + "&id=" + classId));
+            string otherLink = Find(list, "<li>Olga Other <a href=\"([^\"]*)\"").Replace("&amp;", "&");
+            Assert.Equal(new byte[] { 6 }, teacher.Download(otherLink));
         }
 
         [Fact]
@@ -74,6 +84,8 @@ namespace Classroom.Web.Tests
             teacher.PostFile("/Teacher/UploadTeacherData", Unique("map") + ".txt", new byte[] { 1 }, ("Class_id", classId.ToString()), ("Name", "Map"));
             teacher.Post("/Classroom/AddAssignmentPost", ("Class_id", classId.ToString()), ("Name", "Essay"), ("SubmissionTime", "2026-12-20T10:00"));
 
+            student.Get("/Classroom/DeleteClass/" + classId);
+            Assert.Contains(name, teacher.Get("/Classroom/Classes"));
             string classes = teacher.Get("/Classroom/DeleteClass/" + classId);
 
             Assert.DoesNotContain(name, classes);
@@ -92,6 +104,7 @@ namespace Classroom.Web.Tests
             Join(first, teacher, name, "U1", classId);
             Join(second, teacher, name, "U1", classId);
 
+            first.Get("/Classroom/DeleteStudent?Student_id=" + UserId(second) + "&Class_id=" + classId);
             string mates = teacher.Get("/Teacher/DeleteStudent?Student_id=" + UserId(first) + "&Class_id=" + classId);
             Assert.DoesNotContain("First Student", mates);
             Assert.Contains("Second Student", mates);

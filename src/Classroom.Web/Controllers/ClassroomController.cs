@@ -99,8 +99,11 @@ namespace Classroom.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 HttpPostedFileBase file = Request.Files[i];
-                file.SaveAs(Server.MapPath("~/images/" + file.FileName));
-                u.Picture = file.FileName;
+                string name = Path.GetFileName(file.FileName);
+                if (System.IO.File.Exists(MapInsideFolder("~/images/", name)))
+                    name = Guid.NewGuid().ToString("N") + "_" + name;
+                file.SaveAs(MapInsideFolder("~/images/", name));
+                u.Picture = name;
 
             }
             icr.Save(u);
@@ -130,6 +133,7 @@ namespace Classroom.Controllers
             }
             catch (Exception)
             {
+                ViewBag.error = "Request Failed";
                 return View("AddClass", icr.getUser(StudentId));
             }
             
@@ -162,13 +166,17 @@ namespace Classroom.Controllers
         public ActionResult DeleteClass(int id)
         {
           Class c= ic.GetClass(id);
-          ic.DeleteClass(c);
+          User u = (User)Session["User"];
+          if (u != null && c.Teacher_Id == u.Id)
+              ic.DeleteClass(c);
           return RedirectToAction("Classes");
         }
 
         public ActionResult StudentDeleteClass(int id)
         {
             User u = (User)Session["User"];
+            if (u == null)
+                return Redirect("/Classroom");
             isr.StudentDeleteClass(id, u.Id);
 
             return RedirectToAction("Classes");
@@ -176,19 +184,25 @@ namespace Classroom.Controllers
         public ActionResult DeleteStatus(int Class_id,int status_id)
         {
             User u = (User)Session["User"];
+            if (u == null)
+                return Redirect("/Classroom");
             ic.DeleteStatus(status_id, u.Id, Class_id);
             return View("ClassRoom", ic.GetClass(Class_id));
         }
         public ActionResult DeleteComment(int Class_id, int comment_id)
         {
             User u = (User)Session["User"];
-            ic.DeleteComment(comment_id);
+            if (u == null)
+                return Redirect("/Classroom");
+            ic.DeleteComment(comment_id, u.Id);
             return View("ClassRoom", ic.GetClass(Class_id));
         }
 
         public ActionResult DeleteStudent(int Student_id, int Class_id)
         {
-            isr.StudentDeleteClass(Class_id, Student_id);
+            User u = (User)Session["User"];
+            if (u != null && ic.GetClass(Class_id).Teacher_Id == u.Id)
+                isr.StudentDeleteClass(Class_id, Student_id);
             return View("ClassMates", ic.GetClass(Class_id));
         }
         public ActionResult SearchClass(string Class)
@@ -199,6 +213,8 @@ namespace Classroom.Controllers
         public ActionResult AddSearchedClass(int Id)
         {
             User u = (User)Session["User"];
+            if (u == null)
+                return Redirect("/Classroom");
             Student s = new Student();
             s.Class_Id = Id;
             s.Student_Id = u.Id;
@@ -224,8 +240,11 @@ namespace Classroom.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 HttpPostedFileBase file = Request.Files[i];
-                file.SaveAs(Server.MapPath("~/Assignments/" + file.FileName));
-                a.Path = file.FileName;
+                string name = Path.GetFileName(file.FileName);
+                if (System.IO.File.Exists(MapInsideFolder("~/Assignments/", name)))
+                    name = Guid.NewGuid().ToString("N") + "_" + name;
+                file.SaveAs(MapInsideFolder("~/Assignments/", name));
+                a.Path = name;
             }
             ita.AddAssignment(a);
             return View("ClassRoom",ic.GetClass(id));
@@ -238,6 +257,9 @@ namespace Classroom.Controllers
 
         public ActionResult UpdateProfile(User u)
         {
+            User user = (User)Session["User"];
+            if (user == null || user.Id != u.Id)
+                return Redirect("/Classroom");
             icr.updateProfile(u);
             Session["User"] = icr.getUser(u.Id);
             return RedirectToAction("Classes");
@@ -269,7 +291,7 @@ namespace Classroom.Controllers
             User u = new User();
             u.UserName = userName;
             bool ch = icr.checkUser(u);
-            if (!ch)
+            if (ch)
             {
                 return Json(true, JsonRequestBehavior.AllowGet);
             }

@@ -40,6 +40,8 @@ namespace Classroom.Controllers
         public ActionResult CreateNewClass(Class c)
         {
             User u = (User)Session["User"];
+            if (u == null)
+                return Redirect("/Classroom");
             if (!ic.checkNewClass(c, u.Id))
             {
                 ViewBag.Error = "ALready Exist";
@@ -48,8 +50,11 @@ namespace Classroom.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 HttpPostedFileBase file = Request.Files[i];
-                file.SaveAs(Server.MapPath("~/images/" + file.FileName));
-                c.Cover = file.FileName;
+                string name = Path.GetFileName(file.FileName);
+                if (System.IO.File.Exists(MapInsideFolder("~/images/", name)))
+                    name = Guid.NewGuid().ToString("N") + "_" + name;
+                file.SaveAs(MapInsideFolder("~/images/", name));
+                c.Cover = name;
 
             }
             ic.saveClass(c);
@@ -72,8 +77,11 @@ namespace Classroom.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 HttpPostedFileBase file = Request.Files[i];
-                file.SaveAs(Server.MapPath("~/TeacherData/" + file.FileName));
-                td.Path = file.FileName;
+                string name = Path.GetFileName(file.FileName);
+                if (System.IO.File.Exists(MapInsideFolder("~/TeacherData/", name)))
+                    name = Guid.NewGuid().ToString("N") + "_" + name;
+                file.SaveAs(MapInsideFolder("~/TeacherData/", name));
+                td.Path = name;
             }
             ita.AddTeacherData(td);
             return RedirectToAction("Classes", "Classroom");
@@ -81,7 +89,9 @@ namespace Classroom.Controllers
 
         public ActionResult DeleteStudent(int Student_id, int Class_id)
         {
-            isr.StudentDeleteClass(Class_id, Student_id);
+            User u = (User)Session["User"];
+            if (u != null && ic.GetClass(Class_id).Teacher_Id == u.Id)
+                isr.StudentDeleteClass(Class_id, Student_id);
             return View("~/Views/Classroom/ClassMates.cshtml", ic.GetClass(Class_id));
         }
 
@@ -117,12 +127,16 @@ namespace Classroom.Controllers
         }
         public ActionResult Add(int id,int S_id)
         {
-            isr.acceptRequest(id, S_id);
+            User u = (User)Session["User"];
+            if (u != null && ic.GetClass(id).Teacher_Id == u.Id)
+                isr.acceptRequest(id, S_id);
             return Redirect("/Classroom/ClassRoom?id=" + id);
         }
         public ActionResult Delete(int id, int S_id)
         {
-            isr.rejectRequest(id, S_id);
+            User u = (User)Session["User"];
+            if (u != null && ic.GetClass(id).Teacher_Id == u.Id)
+                isr.rejectRequest(id, S_id);
             return Redirect("/Classroom/ClassRoom?id=" + id);
         }
     }

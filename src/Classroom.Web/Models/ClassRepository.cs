@@ -93,9 +93,9 @@ namespace Classroom.Models
             mde.SaveChanges();
 
         }
-        public void DeleteComment(int comment_id)
+        public void DeleteComment(int comment_id, int Student_Id)
         {
-            Comment c = mde.Comments.First(x => x.Id == comment_id);
+            Comment c = mde.Comments.First(x => x.Id == comment_id && x.Student_Id == Student_Id);
             mde.Comments.Remove(c);
             mde.SaveChanges();
         }
@@ -145,7 +145,7 @@ namespace Classroom.Models
             {
                 mde.Classes.First(x => x.Name == c.Name && x.ClassCode == c.ClassCode && x.Teacher_Id == teacher_Id);
             }
-            catch (Exception e)
+            catch (InvalidOperationException)
             {
                 return true;
             }

@@ -43,7 +43,7 @@ namespace Classroom.Models
             {
                 User user = mde.Users.First(x => x.UserName.Equals(u.UserName));
             }
-            catch (Exception e)
+            catch (InvalidOperationException)
             {
                 return true;
             }

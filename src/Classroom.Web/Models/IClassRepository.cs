@@ -12,7 +12,7 @@ namespace Classroom.Models
         void EditClass(Class id);
         void DeleteStatus(int status_Id, int Student_Id, int Class_id);
 
-        void DeleteComment(int comment_id);
+        void DeleteComment(int comment_id, int Student_Id);
 
         List<Class> getClasses(string Name);
 
