@@ -78,6 +78,10 @@ namespace classroom
                 {
                     Console.WriteLine("Token has invalid signature");
                 }
+                catch (Exception e) when (e is ArgumentException || e is FormatException || e is JsonException)
+                {
+                    Console.WriteLine("Token is malformed");
+                }
             }
         }
 

@@ -291,6 +291,8 @@ namespace classroom
         public async void DoExternalLogin(JObject ltiParams)
         {
             JToken ltissogeturlencoded = ltiParams["ltissogeturlencoded"];
+            if (ltissogeturlencoded == null)
+                return;
             // The "ltissogeturlencoded" value is passed through as is; no query is built from the
             // other parameters here.
             await Application.Current.MainPage.Navigation.PushAsync(new WebContentsPage(ltissogeturlencoded.ToString(), true), false);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web;
 using classroom.Data;
 using classroom.Models;
@@ -314,11 +315,11 @@ namespace classroom
 
             // Check the longer marker first, because "ClassroomSsoLaunchLti" also contains
             // "ClassroomSso". Class launches are cancelled here and opened in the external
-            // browser. Replace is case-sensitive, so only the exact casing is rewritten.
+            // browser. The marker is rewritten in whatever letter case it is matched.
             if (urlPath.ToLower().Contains(classroomSsoLaunchLti.ToLower()))
             {
                 e.Cancel = true;
-                string lti_url = urlPath.Replace(classroomSsoLaunchLti, "launch/lti");
+                string lti_url = Regex.Replace(urlPath, classroomSsoLaunchLti, "launch/lti", RegexOptions.IgnoreCase);
                 OpenClassroomInBrowserAsync(lti_url);
                 activityIndicator.IsRunning = false;
             }

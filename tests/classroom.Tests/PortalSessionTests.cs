@@ -135,16 +135,18 @@ namespace classroom.Tests
         }
 
         [Fact]
-        public void Expired_and_wrongly_signed_tokens_are_refused()
+        public void Expired_wrongly_signed_and_malformed_tokens_are_refused()
         {
             Start();
 
             Do("link " + AppLink("lee", -60));
             string link = AppLink("lee");
             Do("link " + link.Substring(0, link.Length - 2) + (link.EndsWith("A") ? "BB" : "AA"));
+            Do("link " + link.Substring(0, link.IndexOf("token=") + 6) + "not-a-token");
 
             Assert.Contains("Token has expired", Printed);
             Assert.Contains("Token has invalid signature", Printed);
+            Assert.Contains("Token is malformed", Printed);
             Assert.IsType<LoginPage>(host.CurrentPage);
         }
 
