@@ -99,11 +99,7 @@ namespace Classroom.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 HttpPostedFileBase file = Request.Files[i];
-                string name = Path.GetFileName(file.FileName);
-                if (System.IO.File.Exists(MapInsideFolder("~/images/", name)))
-                    name = Guid.NewGuid().ToString("N") + "_" + name;
-                file.SaveAs(MapInsideFolder("~/images/", name));
-                u.Picture = name;
+                u.Picture = SaveInsideFolder("~/images/", file);
 
             }
             icr.Save(u);
@@ -240,11 +236,7 @@ namespace Classroom.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 HttpPostedFileBase file = Request.Files[i];
-                string name = Path.GetFileName(file.FileName);
-                if (System.IO.File.Exists(MapInsideFolder("~/Assignments/", name)))
-                    name = Guid.NewGuid().ToString("N") + "_" + name;
-                file.SaveAs(MapInsideFolder("~/Assignments/", name));
-                a.Path = name;
+                a.Path = SaveInsideFolder("~/Assignments/", file);
             }
             ita.AddAssignment(a);
             return View("ClassRoom",ic.GetClass(id));
@@ -282,6 +274,18 @@ namespace Classroom.Controllers
             if (!full.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase) || full.Length == baseDir.Length)
                 throw new HttpException(404, "Not Found");
             return full;
+        }
+
+        /// <summary>
+        /// Saves an upload in the folder under its own file name, or under a new one where that name is taken; returns the name.
+        /// </summary>
+        private string SaveInsideFolder(string folder, HttpPostedFileBase file)
+        {
+            string name = Path.GetFileName(file.FileName);
+            if (System.IO.File.Exists(MapInsideFolder(folder, name)))
+                name = Guid.NewGuid().ToString("N") + "_" + name;
+            file.SaveAs(MapInsideFolder(folder, name));
+            return name;
         }
 
         public JsonResult CheckUserName(string UserName)

@@ -50,11 +50,7 @@ namespace Classroom.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 HttpPostedFileBase file = Request.Files[i];
-                string name = Path.GetFileName(file.FileName);
-                if (System.IO.File.Exists(MapInsideFolder("~/images/", name)))
-                    name = Guid.NewGuid().ToString("N") + "_" + name;
-                file.SaveAs(MapInsideFolder("~/images/", name));
-                c.Cover = name;
+                c.Cover = SaveInsideFolder("~/images/", file);
 
             }
             ic.saveClass(c);
@@ -77,11 +73,7 @@ namespace Classroom.Controllers
             for (int i = 0; i < Request.Files.Count; i++)
             {
                 HttpPostedFileBase file = Request.Files[i];
-                string name = Path.GetFileName(file.FileName);
-                if (System.IO.File.Exists(MapInsideFolder("~/TeacherData/", name)))
-                    name = Guid.NewGuid().ToString("N") + "_" + name;
-                file.SaveAs(MapInsideFolder("~/TeacherData/", name));
-                td.Path = name;
+                td.Path = SaveInsideFolder("~/TeacherData/", file);
             }
             ita.AddTeacherData(td);
             return RedirectToAction("Classes", "Classroom");
@@ -124,6 +116,18 @@ namespace Classroom.Controllers
             if (!full.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase) || full.Length == baseDir.Length)
                 throw new HttpException(404, "Not Found");
             return full;
+        }
+
+        /// <summary>
+        /// Saves an upload in the folder under its own file name, or under a new one where that name is taken; returns the name.
+        /// </summary>
+        private string SaveInsideFolder(string folder, HttpPostedFileBase file)
+        {
+            string name = Path.GetFileName(file.FileName);
+            if (System.IO.File.Exists(MapInsideFolder(folder, name)))
+                name = Guid.NewGuid().ToString("N") + "_" + name;
+            file.SaveAs(MapInsideFolder(folder, name));
+            return name;
         }
         public ActionResult Add(int id,int S_id)
         {
