@@ -18,7 +18,7 @@ namespace classroom
         /// </summary>
         private const string getaTutor = BASE_URL;
         private const string scheduleaSession = BASE_URL + "account/Schedule.aspx";
-        private const string dropIffaWritingAssignment = BASE_URL + "AsyncPresession.aspx";
+        private const string dropOffaWritingAssignment = BASE_URL + "AsyncPresession.aspx";
         private const string dropOffaQuestion = BASE_URL + "AsyncQandAPresession.aspx";
         private const string takeaPracticeQuiz = BASE_URL + "account/quiz.aspx";
         private const string prepforSATACT = BASE_URL + "account/otherproducts.aspx";
@@ -48,7 +48,7 @@ namespace classroom
                 case 3:
                     return scheduleaSession;
                 case 4:
-                    return dropIffaWritingAssignment;
+                    return dropOffaWritingAssignment;
                 default:
                     return null;
             }
@@ -78,7 +78,7 @@ namespace classroom
                 case 7:
                     return scheduleaSession;
                 case 8:
-                    return dropIffaWritingAssignment;
+                    return dropOffaWritingAssignment;
                 case 9:
                     return dropOffaQuestion;
                 case 10:

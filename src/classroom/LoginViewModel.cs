@@ -181,15 +181,15 @@ namespace classroom
             LoginCommand = new Command(async () => {
                 IsLoading = true;
 
-                var loginReponse = await App.repository.LoginAsync(new Data.LoginPayload(ID, Password));
+                var loginResponse = await App.repository.LoginAsync(new Data.LoginPayload(ID, Password));
 
                 IsLoading = false;
                 
-                if (loginReponse != null)
+                if (loginResponse != null)
                 {
                     // Credentials are stored only after a successful sign-in with the switch on,
                     // so a mistyped password never overwrites a stored one.
-                    if (AutoLogin == true && loginReponse != null)
+                    if (AutoLogin == true && loginResponse != null)
                     {
                         await SecureStorage.SetAsync(KEY_ID, id);
                         await SecureStorage.SetAsync(KEY_PASSWORD, password);
@@ -197,7 +197,7 @@ namespace classroom
 
                     // Replacing MainPage rather than pushing drops the login page from the stack,
                     // so back cannot return to it.
-                    Application.Current.MainPage = new NavigationPage(new WebContentsPage(makeQuery(loginReponse)));
+                    Application.Current.MainPage = new NavigationPage(new WebContentsPage(makeQuery(loginResponse)));
                 }
             }); 
 
@@ -277,13 +277,13 @@ namespace classroom
             if (!String.IsNullOrEmpty(userName) && !String.IsNullOrEmpty(password))
             {
                 IsLoading = true;
-                var loginReponse = await App.repository.LoginAsync(new Data.LoginPayload(userName,password));
+                var loginResponse = await App.repository.LoginAsync(new Data.LoginPayload(userName,password));
                 IsLoading = false;
-                if (loginReponse != null)
+                if (loginResponse != null)
                 {
                     // Pushes onto the current stack instead of replacing MainPage as the manual
                     // sign-in does, so the login page stays underneath.
-                    await Application.Current.MainPage.Navigation.PushAsync(new WebContentsPage(makeQuery(loginReponse)), false);
+                    await Application.Current.MainPage.Navigation.PushAsync(new WebContentsPage(makeQuery(loginResponse)), false);
                 }
             }
         }

@@ -17,7 +17,7 @@ namespace classroom.Data
         const string MEDIA_TYPE_JSON = "application/json";
         const string BASE_URL = "https://portal.example/API/Mobile/";
         const string LOGIN_URL_PATH = "Login";
-        const string PASSWORD_RECIVER_URL_PATH = "PasswordReset";
+        const string PASSWORD_RESET_URL_PATH = "PasswordReset";
         const string CONTACT_US_URL_PATH = "ContactUs";
 
         HttpClient httpClient;
@@ -129,7 +129,7 @@ namespace classroom.Data
 
             try
             {
-                HttpResponseMessage response = await httpClient.PostAsync(PASSWORD_RECIVER_URL_PATH, content);
+                HttpResponseMessage response = await httpClient.PostAsync(PASSWORD_RESET_URL_PATH, content);
 
                 if (response.IsSuccessStatusCode)
                 {

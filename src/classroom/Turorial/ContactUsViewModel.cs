@@ -148,12 +148,12 @@ namespace classroom.Turorial
 			set { this.invalidMilitary = value; OnPropertyChanged("InvalidMilitary"); }
 		}
 
-		private bool checkdMilitary;
+		private bool checkedMilitary;
 
 		public bool CheckedMilitary
 		{
-			get { return checkdMilitary; }
-			set { this.checkdMilitary = value; OnPropertyChanged("CheckedMilitary"); }
+			get { return checkedMilitary; }
+			set { this.checkedMilitary = value; OnPropertyChanged("CheckedMilitary"); }
 		}
 
 		private const string TARGET_EMAIL = "studentsupport@brightlearn.example";
@@ -208,7 +208,7 @@ namespace classroom.Turorial
 			if (checkValid())
 			{
 				ContactUsPayload contactUsPayload = new ContactUsPayload(firstName, lastName, emailAddress,
-		gradeLevel, school, zip, checkdMilitary, militaryAffilation, etc);
+		gradeLevel, school, zip, checkedMilitary, militaryAffilation, etc);
 				var contactUsResult = await App.repository.ContactUsAsync(contactUsPayload);
 				if (contactUsResult)
 				{
@@ -258,7 +258,7 @@ namespace classroom.Turorial
 			InvalidZip = !IsUSOrCanadianZipCode(zip);
 			// A missing affiliation counts as invalid only while CheckedMilitary is true; with the
 			// box unchecked, an empty or null affiliation passes.
-			InvalidMilitary = checkdMilitary && !notNullOrEmpty(militaryAffilation);
+			InvalidMilitary = checkedMilitary && !notNullOrEmpty(militaryAffilation);
 
 			// Reads the backing fields just set above; all seven must be false for the payload to
 			// be built and sent.
