@@ -50,8 +50,8 @@ namespace classroom
 
             // Listeners on "RecoveryResult" get a bool from Application.Current as sender, sent
             // before the pop.
-            MessagingCenter.Send(Xamarin.Forms.Application.Current,"RecoveryResult", resetResult);
-            await Xamarin.Forms.Application.Current.MainPage.Navigation.PopAsync();
+            MessagingCenter.Send(Application.Current,"RecoveryResult", resetResult);
+            await Application.Current.MainPage.Navigation.PopAsync();
         }
 
         string _email;

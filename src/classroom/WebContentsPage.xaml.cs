@@ -16,13 +16,13 @@ namespace classroom
 {
     public partial class WebContentsPage : ContentPage
     {
-        const string DEFAULT_SCHEME = "https://portal.learning.example/LTISSOGet.aspx";
+        const string DEFAULT_SCHEME = BASE_URL + "LTISSOGet.aspx";
         const string BASE_URL = "https://portal.learning.example/";
 
-        const string mySessions = "https://portal.learning.example/account/Sessions.aspx";
-        const string myFavoriteTutors = "https://portal.learning.example/account/favorites.aspx";
-        const string myLocker = "https://portal.learning.example/account/locker.aspx";
-        const string accountSettings = "https://portal.learning.example/account/settings.aspx";
+        const string mySessions = BASE_URL + "account/Sessions.aspx";
+        const string myFavoriteTutors = BASE_URL + "account/favorites.aspx";
+        const string myLocker = BASE_URL + "account/locker.aspx";
+        const string accountSettings = BASE_URL + "account/settings.aspx";
 
         const string QUERY_CONTEXT_ID = "context_id";
         const string QUERY_LIS_PERSON_NAME_FAMILY = "lis_person_name_family";
@@ -169,8 +169,7 @@ namespace classroom
                 // program id, instead of staying empty.
                 if (e.Url == "about:blank")
                 {
-                    string newSourceUrl = "https://portal.learning.example/Default.aspx?ProgramGuid=" + programGuid;
-                    webView.Source = newSourceUrl;
+                    webView.Source = BASE_URL + "Default.aspx?ProgramGuid=" + programGuid;
                 }
             }
 

@@ -1153,7 +1153,7 @@ namespace classroom
                 Tab2Bg = url == TabUrls[1] ? TabIconSources[1].Item1 : TabIconSources[1].Item2;
                 Tab3Bg = url == TabUrls[2] ? TabIconSources[2].Item1 : TabIconSources[2].Item2;
                 Tab4Bg = url == TabUrls[3] ? TabIconSources[3].Item1 : TabIconSources[3].Item2;
-                Tab5Bg = ("menu_bars_gray.png");
+                Tab5Bg = "menu_bars_gray.png";
                 MenuToggle = false;
             }
             else if (i == "Logout")

@@ -134,7 +134,7 @@ namespace classroom.Data
                 if (response.IsSuccessStatusCode)
                 {
                     // The body is read and not used; any success status means true.
-                    string s = await response.Content.ReadAsStringAsync();
+                    await response.Content.ReadAsStringAsync();
                     return true;
 
                 }

@@ -189,9 +189,9 @@ namespace classroom.Turorial
 
 		public ContactUsViewModel()
 		{
-			militaryPicker = new Xamarin.Forms.Picker { VerticalOptions = LayoutOptions.CenterAndExpand };
-			backToLoginCommand = new Xamarin.Forms.Command(new Action(onBackToLogin));
-			submitCommand = new Xamarin.Forms.Command(new Action(onSubmitAsync));
+			militaryPicker = new Picker { VerticalOptions = LayoutOptions.CenterAndExpand };
+			backToLoginCommand = new Command(onBackToLogin);
+			submitCommand = new Command(onSubmitAsync);
 		}
 
 		private void onBackToLogin()
