@@ -59,7 +59,6 @@ namespace Classroom.Controllers
 
         public ActionResult AddClass(int id)
         {
-            User u = (User)Session["User"];
             User uu = icr.getUser(id);
             return View(uu);
         }
@@ -74,8 +73,7 @@ namespace Classroom.Controllers
         public ActionResult ClassRoomLogIn(User u)
         {
             
-            User uu=null;
-            uu=icr.findUser(u.UserName, u.Password);
+            User uu=icr.findUser(u.UserName, u.Password);
             if (uu == null)
             {
                 ViewBag.Error = "Error";
@@ -261,7 +259,6 @@ namespace Classroom.Controllers
         {
             Response.ContentType = "application/octet-stream";
             Response.AppendHeader("Content-Disposition", "attachment;filename=" + FileName);
-            var a = Server.MapPath("~\\Files\\" + FileName);
             Response.TransmitFile(MapInsideFolder("~/TeacherData/", FileName));
             Response.End();
             return View(ic.GetClass(id));

@@ -96,14 +96,12 @@ namespace Classroom.Controllers
         public ActionResult UpdateClass(Class c)
         {
             ic.EditClass(c);
-            int id = c.Id;
             return Redirect("/Classroom/Classes");
         }
         public ActionResult DownloadAssignment(string path,int id)
         {
             Response.ContentType = "application/octet-stream";
             Response.AppendHeader("Content-Disposition", "attachment;filename=" + path);
-            var a = Server.MapPath("~\\File\\" + path);
             Response.TransmitFile(MapInsideFolder("~/Assignments/", path));
             Response.End();
             return View("Assignmet",ic.GetClass(id));
